@@ -1,0 +1,126 @@
+using System.Collections;
+using UnityEngine;
+
+public class PowerUpManager : MonoBehaviour
+{
+    private PlayerController player;
+    private GameObject barrier;
+    private Collider barrierCollider;
+
+    private Vector3 barrierOriginalPosition;
+    private Vector3 barrierOriginalScale;
+
+    private Coroutine speedRoutine;
+    private Coroutine invulRoutine;
+    private Coroutine parryRoutine;
+    private Coroutine forceFieldRoutine;
+
+    void Awake()
+    {
+        player = GetComponent<PlayerController>();
+        barrier = GameObject.Find("ForceField");
+        barrierCollider = barrier.GetComponent<Collider>();
+        barrierOriginalPosition = barrier.transform.position;
+        barrierOriginalScale = barrier.transform.localScale;
+    }
+    public void ForceFieldScale(Vector3 amount, float duration)
+    {
+        if (forceFieldRoutine != null)
+            StopCoroutine(forceFieldRoutine);
+
+        forceFieldRoutine = StartCoroutine(ForceFieldScaleRoutine(amount, duration));
+    }
+    IEnumerator ForceFieldScaleRoutine(Vector3 amount, float duration)
+    {
+        barrier.transform.localScale = new Vector3(amount.x, amount.y, amount.z);
+
+        barrierCollider.enabled = true;
+
+        yield return new WaitForSeconds(duration);
+
+        barrier.transform.localScale = barrierOriginalScale;
+    }
+    public void ForceFieldScaleDebuff(Vector3 amount, float duration)
+    {
+        if (forceFieldRoutine != null)
+            StopCoroutine(forceFieldRoutine);
+
+        forceFieldRoutine = StartCoroutine(ForceFieldScaleDebuffRoutine(amount, duration));
+    }
+    IEnumerator ForceFieldScaleDebuffRoutine(Vector3 amount, float duration)
+    {
+        Vector3 target = barrierOriginalScale - amount;
+        target = new Vector3(
+            Mathf.Max(target.x, 0.1f),
+            Mathf.Max(target.y, 0.1f),
+            Mathf.Max(target.z, 0.1f)
+        );
+
+        barrier.transform.localScale = target;
+
+        barrierCollider.enabled = true;
+
+        yield return new WaitForSeconds(duration);
+
+        barrier.transform.localScale = barrierOriginalScale;
+    }
+
+    public void Heal(float amount)
+    {
+        player.ChangeHealth(amount);
+    }
+    public void SpeedBoost(float multiplier, float duration)
+    {
+        if (speedRoutine != null)
+            StopCoroutine(speedRoutine);
+
+        speedRoutine = StartCoroutine(SpeedRoutine(multiplier, duration));
+    }
+    public void InvertedMovement(float multiplier, float duration)
+    {
+        if (speedRoutine != null)
+            StopCoroutine(speedRoutine);
+
+        speedRoutine = StartCoroutine(InvertedMovementRoutine(multiplier, duration));
+    }
+    IEnumerator InvertedMovementRoutine(float multiplier, float duration)
+    {
+        player.speed += multiplier;
+        yield return new WaitForSeconds(duration);
+        player.speed -= multiplier;
+    }
+    IEnumerator SpeedRoutine(float multiplier, float duration)
+    {
+        player.speed += multiplier;
+        yield return new WaitForSeconds(duration);
+        player.speed -= multiplier;
+    }
+    public void Invulnerability(float duration)
+    {
+        if (invulRoutine != null)
+            StopCoroutine(invulRoutine);
+
+        invulRoutine = StartCoroutine(InvulRoutine(duration));
+    }
+
+    IEnumerator InvulRoutine(float duration)
+    {
+        player.isInvulnerable = true;
+        yield return new WaitForSeconds(duration);
+        player.isInvulnerable = false;
+    }
+    public void ReduceParryCooldown(float multiplier, float duration)
+    {
+        if (parryRoutine != null)
+            StopCoroutine(parryRoutine);
+
+        parryRoutine = StartCoroutine(ParryRoutine(multiplier, duration));
+    }
+
+    IEnumerator ParryRoutine(float multiplier, float duration)
+    {
+        player.parryCooldown = multiplier;
+        yield return new WaitForSeconds(duration);
+        player.parryCooldown /= multiplier;
+    }
+}
