@@ -331,7 +331,7 @@ namespace UnityEngine
         // As Unity's console does with its Collapse on: each error once.
         internal static void Log(Exception e)
         {
-            string text = e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace;
+            string text = e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim();
             if (logged.Add(text)) Console.Error.WriteLine(text);
         }
     }
