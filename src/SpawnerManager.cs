@@ -23,7 +23,7 @@ public class SpawnerManager : MonoBehaviour
 
     void Spawn() {
         Transform[] children = gameObject.GetComponentsInChildren<Transform>();
-        spawn = Random.Range(0, children.Length);
+        spawn = Random.Range(0, children.Length - 1);
         spawner = GameObject.Find("Spawner" + spawn);
         rand = new Vector3(Random.Range(-spawner.transform.lossyScale.x / 2, spawner.transform.lossyScale.x / 2), 0.5f, Random.Range(-spawner.transform.lossyScale.z / 2, spawner.transform.lossyScale.z / 2));
         Instantiate(ent, spawner.transform.position + rand, Quaternion.identity);

@@ -33,6 +33,9 @@ public class PowerUpPickup : MonoBehaviour
                 case PowerType.Invulnerability:
                     state.Invulnerability(duration);
                     break;
+                case PowerType.ParryBoost:
+                    state.ReduceParryCooldown(value, duration);
+                    break;
                 case PowerType.ForceFieldScale:
                     state.ForceFieldScale(Vector3.one * value, duration);
                     break;
