@@ -43,7 +43,7 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
         public Transform transform;
-        internal List<Component> components = new List<Component>();
+        internal List<Component> components = new();
         internal bool inScene;
 
         public GameObject(string name)
@@ -96,10 +96,7 @@ namespace UnityEngine
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
     }
 
-    public class Behaviour : Component
-    {
-        public bool enabled = true;
-    }
+    public class Behaviour : Component { public bool enabled = true; }
 
     public class MonoBehaviour : Behaviour
     {
@@ -149,26 +146,16 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSeconds
-    {
-        internal float seconds;
+    public class WaitForSeconds { internal float seconds; public WaitForSeconds(float seconds) => this.seconds = seconds; }
 
-        public WaitForSeconds(float seconds) => this.seconds = seconds;
-    }
-
-    public class WaitForSecondsRealtime
-    {
-        internal float seconds;
-
-        public WaitForSecondsRealtime(float seconds) => this.seconds = seconds;
-    }
+    public class WaitForSecondsRealtime { internal float seconds; public WaitForSecondsRealtime(float seconds) => this.seconds = seconds; }
 
     public class Transform : Component
     {
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
-        internal List<Transform> children = new List<Transform>();
+        internal List<Transform> children = new();
         private Transform parentTransform;
 
         // Set by the host on new objects: their local values stay.
@@ -210,28 +197,16 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float timeScale = 1;
+        public static float time, deltaTime, unscaledDeltaTime, timeScale = 1;
     }
 
     public enum CursorLockMode { None, Locked }
 
-    public static class Cursor
-    {
-        public static CursorLockMode lockState;
-    }
+    public static class Cursor { public static CursorLockMode lockState; }
 
-    public class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max) { }
-    }
+    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
-    public class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header) { }
-    }
+    public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
     public class HideInInspector : Attribute { }
 
@@ -240,14 +215,14 @@ namespace UnityEngine
     // The host's side, which Unity keeps out of the scripts' sight: the loaded scene, its builders, and the frame.
     public static class Engine
     {
-        public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        public static readonly Dictionary<string, Action> scenes = new();
         public static string loadedScene;
-        internal static readonly List<GameObject> scene = new List<GameObject>();
-        internal static readonly List<GameObject> destroyed = new List<GameObject>();
-        internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal static readonly List<GameObject> scene = new();
+        internal static readonly List<GameObject> destroyed = new();
+        internal static readonly List<Coroutine> coroutines = new();
         internal static float realtime;
         internal static int frame;
-        private static readonly HashSet<string> logged = new HashSet<string>();
+        private static readonly HashSet<string> logged = new();
 
         public static void Load(string name)
         {

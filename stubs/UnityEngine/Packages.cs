@@ -5,15 +5,9 @@ namespace UnityEngine
 {
     public class Material : Object { }
 
-    public class Renderer : Component
-    {
-        public Material material;
-    }
+    public class Renderer : Component { public Material material; }
 
-    public class AudioClip : Object
-    {
-        public float length;
-    }
+    public class AudioClip : Object { public float length; }
 
     public class AudioSource : Behaviour
     {
@@ -32,35 +26,26 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public class Image : Behaviour
-    {
-        public Color color;
-    }
+    public class Image : Behaviour { public Color color; }
 
-    public class Slider : Behaviour
-    {
-        public float value;
-    }
+    public class Slider : Behaviour { public float value; }
 }
 
 namespace TMPro
 {
-    public class TextMeshProUGUI : UnityEngine.Behaviour
-    {
-        public string text = "";
-    }
+    public class TextMeshProUGUI : UnityEngine.Behaviour { public string text = ""; }
 }
 
 namespace UnityEngine.InputSystem
 {
     public static class InputSystem
     {
-        public static InputActionAsset actions { get; } = new InputActionAsset();
+        public static InputActionAsset actions { get; } = new();
     }
 
     public class InputActionAsset
     {
-        private readonly Dictionary<string, InputAction> byName = new Dictionary<string, InputAction>();
+        private readonly Dictionary<string, InputAction> byName = new();
 
         public InputAction this[string actionName] => byName.TryGetValue(actionName, out InputAction a) ? a : byName[actionName] = new InputAction();
 

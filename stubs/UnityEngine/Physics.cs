@@ -13,22 +13,11 @@ namespace UnityEngine
         internal Vector3 center => transform.position;
         internal Vector3 extents => Vector3.Scale(this is BoxCollider box ? box.size : Vector3.one, transform.lossyScale) * 0.5f;
 
-        // The Rigidbody that this collider moves with: its own object's or a parent's.
-        internal Rigidbody body
-        {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parent)
-                    if (t.GetComponent<Rigidbody>() is Rigidbody rb) return rb;
-                return null;
-            }
-        }
+        // The Rigidbody that this collider moves with: its own object's or its parent's.
+        internal Rigidbody body => GetComponent<Rigidbody>() ?? transform.parent?.GetComponent<Rigidbody>();
     }
 
-    public class BoxCollider : Collider
-    {
-        public Vector3 size = Vector3.one;
-    }
+    public class BoxCollider : Collider { public Vector3 size = Vector3.one; }
 
     public enum ForceMode { Impulse }
 
@@ -40,10 +29,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode) => linearVelocity += force;
     }
 
-    public struct ContactPoint
-    {
-        public Vector3 normal;
-    }
+    public struct ContactPoint { public Vector3 normal; }
 
     public class Collision
     {
@@ -53,20 +39,13 @@ namespace UnityEngine
         public ContactPoint GetContact(int index) => new ContactPoint { normal = normal };
     }
 
-    public struct RaycastHit
-    {
-        public Vector3 point;
-    }
+    public struct RaycastHit { public Vector3 point; }
 
     public struct Ray
     {
         public Vector3 origin, direction;
 
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            this.origin = origin;
-            this.direction = direction.normalized;
-        }
+        public Ray(Vector3 origin, Vector3 direction) => (this.origin, this.direction) = (origin, direction.normalized);
 
         public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
@@ -91,7 +70,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static HashSet<(Collider, Collider)> touching = new();
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) =>
             Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
@@ -131,26 +110,19 @@ namespace UnityEngine
         }).ToArray();
 
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation) =>
-            Colliders().Where(c => Overlap(c.center, c.extents, center, halfExtents)).ToArray();
+            Colliders().Where(c => Overlap(c, center, halfExtents)).ToArray();
 
         static Collider[] Colliders() => Object.FindObjectsByType<Collider>(FindObjectsSortMode.None).Where(c => c.enabled).ToArray();
 
-        static bool Overlap(Vector3 a, Vector3 extentsA, Vector3 b, Vector3 extentsB) =>
-            Math.Abs(a.x - b.x) < extentsA.x + extentsB.x && Math.Abs(a.y - b.y) < extentsA.y + extentsB.y && Math.Abs(a.z - b.z) < extentsA.z + extentsB.z;
+        static bool Overlap(Collider c, Vector3 center, Vector3 extents) =>
+            Enumerable.Range(0, 3).All(i => Math.Abs(c.center[i] - center[i]) < c.extents[i] + extents[i]);
 
         // What takes a out of b: along the axis of least overlap, towards a.
         static Vector3 Push(Collider a, Collider b)
         {
-            Vector3 d = a.center - b.center, push = Vector3.zero;
-            int axis = 0;
-            for (int i = 0; i < 3; i++)
-            {
-                push[i] = a.extents[i] + b.extents[i] - Math.Abs(d[i]);
-                if (push[i] < push[axis]) axis = i;
-            }
-            float depth = push[axis];
-            push = Vector3.zero;
-            push[axis] = d[axis] < 0 ? -depth : depth;
+            Vector3 d = a.center - b.center, depth = a.extents + b.extents, push = Vector3.zero;
+            int axis = Enumerable.Range(0, 3).OrderBy(i => depth[i] - Math.Abs(d[i])).First();
+            push[axis] = (depth[axis] - Math.Abs(d[axis])) * (d[axis] < 0 ? -1 : 1);
             return push;
         }
 
@@ -169,7 +141,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < all.Length; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if ((a.body != null || b.body != null) && a.body != b.body && Overlap(a.center, a.extents, b.center, b.extents))
+                    if ((a.body != null || b.body != null) && a.body != b.body && Overlap(a, b.center, b.extents))
                         now.Add((a, b));
                 }
             foreach ((Collider a, Collider b) in now.Where(pair => !touching.Contains(pair)).ToList())
@@ -182,7 +154,7 @@ namespace UnityEngine
             {
                 Collider c = rb.GetComponent<Collider>();
                 if (c == null || !c.enabled || c.isTrigger) continue;
-                foreach (Collider other in all.Where(o => o.body == null && !o.isTrigger && Overlap(c.center, c.extents, o.center, o.extents)))
+                foreach (Collider other in all.Where(o => o.body == null && !o.isTrigger && Overlap(c, o.center, o.extents)))
                 {
                     Vector3 push = Push(c, other), normal = push.normalized;
                     rb.transform.position += push;
