@@ -25,11 +25,10 @@ while ((line = Console.ReadLine()) != null)
                 InputSystem.actions[word[0]].Press();
                 break;
             case "turn":
-                var rig = GameObject.Find("Head").GetComponent<CameraRig>();
-                (rig.yaw, rig.pitch) = (Number(1), Number(2));
+                Scenes.Turn(Number(1), Number(2));
                 break;
             case "click":
-                Object.FindObjectsByType<OnClick>(FindObjectsSortMode.None).First(b => b.scene == word[1]).GetComponent<SceneChanger>().ChangeScene(word[1]);
+                Scenes.Click(word[1]);
                 break;
             case "wait":
                 for (int i = 0; i < Number(1) * 60; i++) Engine.Step(1 / 60f);
@@ -39,7 +38,7 @@ while ((line = Console.ReadLine()) != null)
                 throw new FormatException();
         }
     }
-    catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is InvalidOperationException)
+    catch (SystemException)
     {
         Console.WriteLine("Commands: Move x y, Look x y, Parry, Release, Jump, turn yaw pitch, click SCENE, wait SECONDS");
     }

@@ -1,4 +1,5 @@
 // The host's part that Unity's scene files would hold: the scenes "Game" and "Tutorial", built in code.
+using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -29,6 +30,16 @@ public static class Scenes
     {
         Engine.scenes["Game"] = () => Build(true);
         Engine.scenes["Tutorial"] = () => Build(false);
+    }
+
+    // Clicks the shown button that loads the scene, as its OnClick would.
+    public static void Click(string scene) =>
+        Object.FindObjectsByType<OnClick>(FindObjectsSortMode.None).First(b => b.scene == scene).GetComponent<SceneChanger>().ChangeScene(scene);
+
+    public static void Turn(float yaw, float pitch)
+    {
+        var rig = GameObject.Find("Head").GetComponent<CameraRig>();
+        (rig.yaw, rig.pitch) = (yaw, pitch);
     }
 
     static GameObject Make(string name, Vector3 position, Vector3 scale, Transform parent = null, bool box = false)
@@ -74,7 +85,6 @@ public static class Scenes
         enemy.projectile = projectile;
         enemy.body = Make("Body", new Vector3(0, 0.3f, 0), Vector3.one * 0.6f, turret.transform);
         enemy.health = 1;
-        enemy.moveSpeed = 1;
         enemy.atkSpeed = 5;
         enemy.isTutorial = !game;
         if (game) Engine.Prefab(turret);
@@ -88,8 +98,6 @@ public static class Scenes
         pc.audioSrc = player.AddComponent<AudioSource>();
         pc.audioWalk = player.AddComponent<AudioSource>();
         pc.audioWalk.clip = pc.walk = Clip("walk", 1);
-        pc.audioWalk.loop = true;
-        pc.audioWalk.Play();
         pc.activate = Clip("activate", 0.5f);
         pc.deactivate = Clip("deactivate", 0.5f);
         pc.shot = Clip("shot", 0.5f);
@@ -103,7 +111,6 @@ public static class Scenes
         field.size = Vector3.one * 1.5f;
         field.enabled = false;
         pc.ffMesh = Child<Renderer>("FFMesh", pc.forceField).gameObject;
-        pc.ffMesh.GetComponent<Renderer>().material = pc.inactiveFF;
 
         pc.head = Make("Head", new Vector3(0, 1.5f, 0), Vector3.one);
         pc.head.AddComponent<CameraRig>().player = player.transform;
@@ -114,7 +121,6 @@ public static class Scenes
         bobbing.frequency = 10;
         bobbing.smooth = 10;
         var sway = Child<Sway>("Gun", camera);
-        sway.transform.localPosition = new Vector3(0.3f, -0.3f, 0.5f);
         typeof(Sway).GetField("smooth", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sway, 8f);
         typeof(Sway).GetField("swayMultiplier", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sway, 2f);
 
@@ -127,10 +133,8 @@ public static class Scenes
         ui.battery.value = 1;
         ui.fullCharge = Child<Image>("FullCharge", pc.UI);
         ui.crosshair = Child<Image>("Crosshair", pc.UI);
-        ui.crosshair.enabled = false;
         ui.hp = Child<Image>("HP", pc.UI);
         ui.warning = Child<Image>("Warning", pc.UI);
-        ui.warning.enabled = false;
         pc.warning = ui.warning.gameObject;
         var powerUpText = Child<TextMeshProUGUI>("PowerUpText", pc.UI);
 
@@ -138,7 +142,6 @@ public static class Scenes
         var death = pc.Death.AddComponent<UIDController>();
         death.deathText = Child<TextMeshProUGUI>("DeathText", pc.Death);
         death.fadeImage = Child<Image>("Fade", pc.Death);
-        death.fadeImage.color = new Color(0, 0, 0, 0);
         Button(pc.Death, "Game");
         pc.Death.SetActive(false);
 
@@ -177,7 +180,7 @@ public static class Scenes
             Button(tutorial.a, "Game");
             tutorial.a.SetActive(false);
             tutorial.b = Child<TextMeshProUGUI>("Instructions", tutorial.gameObject).gameObject;
-            tutorial.b.GetComponent<TextMeshProUGUI>().text = "Parry to catch the turret's shot, turn to the turret, Release.";
+            tutorial.b.GetComponent<TextMeshProUGUI>().text = "Parry the shot, turn to the turret, Release.";
         }
     }
 }
