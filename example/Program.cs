@@ -49,7 +49,7 @@ static string State()
     var player = GameObject.Find("Player").GetComponent<PlayerController>();
     var ui = player.UI.GetComponent<UIController>();
     var turrets = GameObject.FindGameObjectsWithTag("Enemy").Select(t => t.GetComponent<EnemyController>().health + "@" + t.transform.position);
-    string state = string.Join(" ", Engine.loadedScene, ui.timer.text, $"health={player.health:F1}", $"at={player.transform.position}", $"score={player.score}", $"speed={player.speed}",
+    string state = string.Join(" ", Engine.loadedScene, ui.timer.text, $"health={player.health:F1}", $"score={player.score}", $"speed={player.speed}",
         $"cooldown={player.parryCooldown}", $"parrying={player.isParrying}", $"battery={ui.battery.value:F2}", $"warning={ui.warning.enabled}",
         $"crosshair={ui.crosshair.enabled}", $"powerup=\"{GameObject.Find("PowerUpText")?.GetComponent<TextMeshProUGUI>().text}\"",
         $"field={player.forceField.transform.localScale}", $"cursor={Cursor.lockState}", $"turrets=[{string.Join(" ", turrets)}]",

@@ -209,13 +209,10 @@ public class PlayerController : MonoBehaviour
         sens /= 2;
         forceField.GetComponent<Collider>().enabled = false;
 
-        if (InputSystem.actions["Release"].triggered)
+        if (!InputSystem.actions["Release"].triggered)
         {
-            yield break;
+            audioSrc.PlayOneShot(deactivate);
         }
-
-        
-        audioSrc.PlayOneShot(deactivate);
 
         yield return new WaitForSecondsRealtime(parryCooldown);
         canParry = true;

@@ -9,6 +9,7 @@ public class PowerUpManager : MonoBehaviour
 
     private Vector3 barrierOriginalPosition;
     private Vector3 barrierOriginalScale;
+    private float originalSpeed;
 
     private Coroutine speedRoutine;
     private Coroutine invulRoutine;
@@ -22,6 +23,7 @@ public class PowerUpManager : MonoBehaviour
         barrierCollider = barrier.GetComponent<Collider>();
         barrierOriginalPosition = barrier.transform.position;
         barrierOriginalScale = barrier.transform.localScale;
+        originalSpeed = player.speed;
     }
     public void ForceFieldScale(Vector3 amount, float duration)
     {
@@ -73,6 +75,7 @@ public class PowerUpManager : MonoBehaviour
     {
         if (speedRoutine != null)
             StopCoroutine(speedRoutine);
+        player.speed = originalSpeed;
 
         speedRoutine = StartCoroutine(SpeedRoutine(multiplier, duration));
     }
@@ -80,6 +83,7 @@ public class PowerUpManager : MonoBehaviour
     {
         if (speedRoutine != null)
             StopCoroutine(speedRoutine);
+        player.speed = originalSpeed;
 
         speedRoutine = StartCoroutine(InvertedMovementRoutine(multiplier, duration));
     }

@@ -29,7 +29,7 @@ public class ProjectileController : MonoBehaviour
                 parried = true;
             }
         }
-        else {
+        else if (speed == 0) {
             speed = maxSpeed;
         }
 

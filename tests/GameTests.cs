@@ -38,7 +38,6 @@ public class GameTests
 
     static ProjectileController[] Shots() => Object.FindObjectsByType<ProjectileController>(FindObjectsSortMode.None);
 
-    // In the tutorial, the turret's first shot: caught in the force field.
     ProjectileController CatchShot()
     {
         while (Shots().Length == 0 || Shots()[0].transform.position.z > player.forceField.transform.position.z) Run(0.02f);
@@ -78,12 +77,18 @@ public class GameTests
         Assert.True(shot.transform.forward.x > 0.9f && !player.isParrying && !ui.crosshair.enabled);
         Assert.Equal(1, Time.timeScale);
         Run(1.4f);
+        Assert.Equal(25, player.score);
         Assert.InRange(ui.battery.value, 0.2f, 0.8f);
         Press("Parry");
         Assert.False(player.isParrying);
         Run(12);
         Assert.Equal(75, player.score);
         Assert.DoesNotContain(shot, Shots());
+        Press("Parry");
+        Assert.True(player.isParrying);
+        InputSystem.actions["Release"].Press();
+        Engine.Step(1);
+        Run(1.1f);
         Press("Parry");
         Assert.True(player.isParrying);
     }
@@ -116,7 +121,7 @@ public class GameTests
         var shot = Object.Instantiate(prefab, new Vector3(-10, 3, -10), Quaternion.Euler(0, 90, 0)).GetComponent<ProjectileController>();
         Run(5);
         Assert.True(shot.transform.forward.x < -0.9f);
-        Run(5);
+        Run(6);
         Assert.DoesNotContain(shot, Shots());
         Assert.Equal(0, player.score);
     }
@@ -223,8 +228,13 @@ public class GameTests
             Run(5);
             Assert.Equal(type == "Heal" ? during : before, read(player));
         }
-        player.GetComponent<PowerUpManager>().ForceFieldScaleDebuff(Vector3.one * 5, 1);
+        var power = player.GetComponent<PowerUpManager>();
+        power.ForceFieldScaleDebuff(Vector3.one * 5, 1);
         Assert.Equal(0.1f, player.forceField.transform.localScale.x);
+        power.SpeedBoost(3, 5);
+        power.InvertedMovement(-8, 5);
+        Run(5.1f);
+        Assert.Equal(4, player.speed);
     }
 
     [Fact]
