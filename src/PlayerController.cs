@@ -173,8 +173,8 @@ public class PlayerController : MonoBehaviour
         UI.GetComponent<UIController>().UpdateScoreNumber(score);
     }
 
-    public void ChangeHealth(float newhealth) {
-        health += newhealth;
+    public void ChangeHealth(float amount) {
+        health += amount;
         UI.GetComponent<UIController>().UpdateHealthNumber(health);
 
     }

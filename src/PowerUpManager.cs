@@ -71,33 +71,33 @@ public class PowerUpManager : MonoBehaviour
     {
         player.ChangeHealth(amount);
     }
-    public void SpeedBoost(float multiplier, float duration)
+    public void SpeedBoost(float amount, float duration)
     {
         if (speedRoutine != null)
             StopCoroutine(speedRoutine);
         player.speed = originalSpeed;
 
-        speedRoutine = StartCoroutine(SpeedRoutine(multiplier, duration));
+        speedRoutine = StartCoroutine(SpeedRoutine(amount, duration));
     }
-    public void InvertedMovement(float multiplier, float duration)
+    public void InvertedMovement(float amount, float duration)
     {
         if (speedRoutine != null)
             StopCoroutine(speedRoutine);
         player.speed = originalSpeed;
 
-        speedRoutine = StartCoroutine(InvertedMovementRoutine(multiplier, duration));
+        speedRoutine = StartCoroutine(InvertedMovementRoutine(amount, duration));
     }
-    IEnumerator InvertedMovementRoutine(float multiplier, float duration)
+    IEnumerator InvertedMovementRoutine(float amount, float duration)
     {
-        player.speed += multiplier;
+        player.speed += amount;
         yield return new WaitForSeconds(duration);
-        player.speed -= multiplier;
+        player.speed -= amount;
     }
-    IEnumerator SpeedRoutine(float multiplier, float duration)
+    IEnumerator SpeedRoutine(float amount, float duration)
     {
-        player.speed += multiplier;
+        player.speed += amount;
         yield return new WaitForSeconds(duration);
-        player.speed -= multiplier;
+        player.speed -= amount;
     }
     public void Invulnerability(float duration)
     {
