@@ -34,7 +34,7 @@ public class PowerUpManager : MonoBehaviour
     }
     IEnumerator ForceFieldScaleRoutine(Vector3 amount, float duration)
     {
-        barrier.transform.localScale = new Vector3(amount.x, amount.y, amount.z);
+        barrier.transform.localScale = amount;
 
         barrierCollider.enabled = true;
 

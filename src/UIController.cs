@@ -47,11 +47,10 @@ public class UIController : MonoBehaviour
         StartCoroutine(ChargeRoutine(coolLength));
     }
 
-    private IEnumerator ChargeRoutine(float coolLength)
+    private IEnumerator ChargeRoutine(float duration)
     {
         float start = battery.value;
         float target = 1;
-        float duration = coolLength;
         float time = 0;
 
         while (time < duration)
